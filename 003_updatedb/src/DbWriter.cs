@@ -42,8 +42,9 @@ namespace updatedb
 
         void CreateDB(string fileName)
         {
-            // New=True makes SQLite create the file, so the schema below is built fresh; this path
-            // runs when /c is given or no database exists yet.
+            // Any old file is deleted first, so the schema below is built fresh; this path runs
+            // when /c is given or no database exists yet.
+            File.Delete(fileName);
             this.db = new DBConnect(new System.Data.SQLite.SQLiteConnection("Data Source=" + fileName + "; New=True"));
 
             var queries = new[]
