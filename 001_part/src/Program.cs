@@ -1,6 +1,4 @@
 using System;
-using Keywords;
-using Viewer;
 
 namespace けんさく 
 {	
