@@ -115,5 +115,24 @@ namespace tests
 				first.Kill();
 			}
 		}
+
+		[Fact]
+		public void CloseEndsTheRunningCopyAfterItSavesItsData()
+		{
+			using (Process first = Run.Start("ks.exe"))
+			{
+				WaitFor(() => Data.Deserialize().WindowHandle != 0);
+				Run.Start("ks.exe", "/close").WaitForExit();
+				Assert.True(first.WaitForExit(20000));
+				Assert.True(File.Exists(cfg));
+			}
+
+			// The saved window is gone now: /close returns quietly.
+			using (Process again = Run.Start("ks.exe", "/close"))
+			{
+				again.WaitForExit();
+				Assert.Equal(0, again.ExitCode);
+			}
+		}
 	}
 }
