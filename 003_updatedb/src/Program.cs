@@ -64,7 +64,7 @@ namespace updatedb
                 }
                 else
                 {
-                    dirList.Add(arg);
+                    dirList.Add(Path.GetFullPath(arg));
                 }
             }
 
@@ -89,8 +89,8 @@ namespace updatedb
                 return;
             }
 
-            // Relative folder arguments are resolved against the executable's folder from here on,
-            // not against the shell's current directory.
+            // The folder arguments are already full paths, resolved against the shell's current
+            // directory, so changing it here does not move them.
             Directory.SetCurrentDirectory(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName));
 
             using (var db = new DbWriter(createForce))

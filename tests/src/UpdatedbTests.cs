@@ -24,6 +24,10 @@ namespace tests
 			Assert.Contains("追加/更新: " + this.root, Run.Updatedb(this.root));
 			Assert.Equal(this.Paths("a.txt", "sub", "sub/b.txt", "sub/deep", "sub/deep/c.txt"), Run.Rows());
 			Assert.Equal(this.Paths("sub", "sub/deep"), Run.Rows("where Size = -1"));
+			// A relative folder is taken from the shell's current directory.
+			Directory.SetCurrentDirectory(Path.GetDirectoryName(this.root));
+			Run.Updatedb("/c", Path.GetFileName(this.root));
+			Assert.Equal(this.Paths("a.txt", "sub", "sub/b.txt", "sub/deep", "sub/deep/c.txt"), Run.Rows());
 		}
 
 		[Fact]
