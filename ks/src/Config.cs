@@ -54,9 +54,7 @@ namespace ks
 		{
 			// Every field is a value or an immutable string except UpdateConfig, which the clone
 			// shares.
-			Config clone = (Config)base.MemberwiseClone();
-
-			return clone;
+			return (Config)base.MemberwiseClone();
 		}
 
 		object ICloneable.Clone()

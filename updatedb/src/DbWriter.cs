@@ -157,16 +157,13 @@ namespace updatedb
                 cmd.Execute();
             }
 
-            long dirId;
-            using (var cmd2 = this.db.Query("select ParentID from ParentDirectories where Path = ?"))
+            using (var cmd = this.db.Query("select ParentID from ParentDirectories where Path = ?"))
             {
-                cmd2.AddParameter(null, dir);
+                cmd.AddParameter(null, dir);
                 // The select always finds a row because of the insert just above; SQLite returns
                 // integer keys as long, which the cast relies on.
-                dirId = (long)cmd2.GetOne();
+                return (long)cmd.GetOne();
             }
-
-            return dirId;
         }
 
         void AddDirToDb(long dirId, string fullName)

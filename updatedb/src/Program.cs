@@ -83,7 +83,7 @@ namespace updatedb
 
             // Removal ignores the listing options, so combining them is refused rather than
             // silently ignored.
-            if (removeDir && ((ignoreDir || ignoreFile || topOnly)))
+            if (removeDir && (ignoreDir || ignoreFile || topOnly))
             {
                 OnError("/r と /f, /d, /t は同時に使用出来ません");
                 return;
